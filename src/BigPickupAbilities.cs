@@ -141,7 +141,7 @@ namespace DangerousBigPickups
         /// </summary>
         private static List<DangerousPickupData> ReadData()
         {
-            var datapath = Path.Combine(MTFO.Managers.ConfigManager.CustomPath, Loader.MODNAME, "DangerousPickupConfig.json");
+            var datapath = Path.Combine(MTFO.Managers.ConfigManager.CustomPath, Loader.MODNAME, "DangerousPickupConfig.Json");
             var text = File.ReadAllText(datapath);
             var jopt = new JsonSerializerOptions()
             {
