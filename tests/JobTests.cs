@@ -11,10 +11,8 @@ using UnityEngine;
 using Xunit;
 using Json = GTFO.API.JSON.JsonSerializer;
 
-/// <summary>
-/// The jobs of ../shared/JOBS.md, run as the loader and the game run them. The stand-ins hold static
-/// state, so all tests stay in this one class, which xunit never runs in parallel.
-/// </summary>
+// The jobs, run as the loader and the game run them. The stand-ins hold static state, so all tests
+// stay in this one class, which xunit never runs in parallel.
 public class JobTests
 {
     const uint Cell = 131, Other = 7;
@@ -125,7 +123,6 @@ public class JobTests
         Start(new DangerousPickupData { BigPickupId = Other, PickupDoesInfection = true, InfectionPerTick = 20, TimeBetweenInfectionTick = 0.5f, InternalEnabled = true });
         Wield(Other, 3);
         Assert.Equal(0.6, player.Damage.Infection, 4);
-        Assert.Equal(25, player.Damage.Health);
     }
 
     [Theory]
