@@ -66,7 +66,9 @@ namespace DangerousBigPickups
                 {
                     if (player.Inventory.WieldedItem == null)
                     {
-                        // With nothing wielded, Update returns before any flag is cleared.
+                        // With nothing wielded, the flags are cleared.
+                        holdingDamage = false;
+                        holdingInfection = false;
                         return;
                     }
                     if (player.Inventory.WieldedItem.ItemDataBlock.persistentID == source[i].BigPickupId)
@@ -81,6 +83,7 @@ namespace DangerousBigPickups
                             // The config value is a percentage, so 20 becomes an infection amount
                             // of 0.2.
                             infectionPerTick = source[i].InfectionPerTick / 100;
+                            CancelInvoke("TakeInfection");
                             TakeInfection();
                         }
                         if (source[i].PickupDoesDamage && !holdingDamage)
@@ -92,6 +95,7 @@ namespace DangerousBigPickups
                             // and DamagePerTick 10, this gives 10 / (100 / 25) = 2.5 health per
                             // tick.
                             damagePerTick = source[i].DamagePerTick / (100 / player.Damage.HealthMax);
+                            CancelInvoke("TakeDamage");
                             TakeDamage();
                         }
                     }

@@ -21,6 +21,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time + time));
 
+        public void CancelInvoke(string methodName) => invokes.RemoveAll(invoke => invoke.Method == methodName);
+
         /// <summary>One frame: the clock moves on, each component's Update runs, then each Invoke that is due.</summary>
         public static void Step(float deltaTime)
         {

@@ -48,10 +48,10 @@ public class JobTests
         RundownManager.ExpeditionIsStarted = true;
     }
 
-    /// <summary>Wields the item and steps half-second frames.</summary>
-    void Wield(uint item, int frames)
+    /// <summary>Wields the item, or nothing for null, and steps half-second frames.</summary>
+    void Wield(uint? item, int frames)
     {
-        player.Inventory.WieldedItem = new Item(item);
+        player.Inventory.WieldedItem = item is uint id ? new Item(id) : null;
         for (int i = 0; i < frames; i++)
         {
             MonoBehaviour.Step(0.5f);
@@ -137,13 +137,17 @@ public class JobTests
         Assert.Equal(25, player.Damage.Health);
     }
 
-    [Fact]
-    public void Ticks_StopWhenAnotherItemIsWielded()
+    [Theory]
+    [InlineData(Other)]
+    [InlineData(null)]
+    public void Ticks_StopWhenAnotherItemOrNothingIsWielded_AndRestartOnce(uint? away)
     {
         Start(Damage());
         Wield(Cell, 1);
-        Wield(Other, 4);
-        Assert.Equal(22.5f, player.Damage.Health);
+        Wield(away, 1);
+        Wield(Cell, 3);
+        Wield(away, 4);
+        Assert.Equal(17.5f, player.Damage.Health);
     }
 
     [Fact]
