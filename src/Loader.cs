@@ -10,7 +10,7 @@ using static DangerousBigPickups.Loader;
 
 namespace DangerousBigPickups
 {
-    [BepInPlugin("com.Eldevia.DangerousBigPickups", "DangerousBigPickups", "1.0.0")]
+    [BepInPlugin(GUID, MODNAME, VERSION)]
     public class Loader : BasePlugin
     {
         public const string MODNAME = "DangerousBigPickups";
